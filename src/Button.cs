@@ -79,7 +79,7 @@ public class Button : MonoBehaviour
             if (cost == value)
                 return;
             cost = value;
-            PriceLabel.text = ("$" + cost.ConvertLongToString());
+            PriceLabel.text = ("$" + SimpleMath.ConvertLongToString(cost));
         }
     }
 

@@ -10,6 +10,7 @@ using UI;
 using Spawns;
 using UnityEngine.SceneManagement;
 using AppodealAds.Unity.Api;
+using SimpleUtils;
 
 public class GameInfo : MonoBehaviour
 {

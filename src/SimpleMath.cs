@@ -1,4 +1,4 @@
-using DarkFlameDX.Numbers;
+using JalsaZo.Numbers;
 using UnityEngine;
 
 // Вспомогательный класс для математических операций

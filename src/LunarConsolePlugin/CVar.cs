@@ -12,6 +12,82 @@ using System.Collections.Generic;
 
 namespace LunarConsolePlugin
 {
+	public delegate void CVarChangedDelegate( CVar cvar );
+
+	/// <summary>
+	/// A console variable: a unique id, a name and a value whose changes reach the delegates
+	/// </summary>
+	public class CVar
+	{
+		static int s_nextId;
+
+		readonly int m_id;
+		readonly string m_name;
+		string m_value;
+		CVarChangedDelegateList m_delegateList;
+
+
+
+		public CVar( string name, string defaultValue )
+		{
+			m_id = ++s_nextId;
+			m_name = name;
+			m_value = defaultValue;
+		}
+
+
+
+		public void AddDelegate( CVarChangedDelegate del )
+		{
+			if( m_delegateList == null )
+			{
+				m_delegateList = new CVarChangedDelegateList( 1 );
+			}
+			m_delegateList.Add( del );
+		}
+
+
+
+		public void RemoveDelegate( CVarChangedDelegate del )
+		{
+			if( m_delegateList != null )
+			{
+				m_delegateList.Remove( del );
+			}
+		}
+
+
+
+		public int Id
+		{
+			get { return m_id; }
+		}
+
+
+
+		public string Name
+		{
+			get { return m_name; }
+		}
+
+
+
+		public string Value
+		{
+			get { return m_value; }
+			set
+			{
+				if( m_value == value ) return;
+
+				m_value = value;
+				if( m_delegateList != null )
+				{
+					m_delegateList.NotifyValueChanged( this );
+				}
+			}
+		}
+	}
+
 	/// <summary>
 	/// List container used to hold all known CVar instances
 	/// </summary>

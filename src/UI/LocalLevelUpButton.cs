@@ -74,7 +74,7 @@ namespace UI
 
             oldScale = StateRenderer.transform.localScale;
 
-            GetComponent<Button>().onClick.AddListener(ClickHandler);
+            GetComponent<UnityEngine.UI.Button>().onClick.AddListener(ClickHandler);
         }
 
 
