@@ -260,6 +260,7 @@ public class GameInfo : MonoBehaviour
     {
         JalsaZo.Device.xNotifications.Launch();
         JalsaZo.Device.xNotifications.CancelAll();
+        LoadAFKReward();
     }
 
     public void LoadAFKReward()
@@ -1102,9 +1103,8 @@ public class GameInfo : MonoBehaviour
 
             temp = temp.AddDays(i);
 
-            // Here time is in minutes, yet it is used in the same way as the seconds passed to
-            // ShowStartupBonus.
-            long time = (temp.ToUnixTimeSeconds() - DateTimeOffset.Now.ToUnixTimeSeconds()) / 60;
+            // Here time is in seconds, as passed to ShowStartupBonus; the reminder's delay is in minutes.
+            long time = (temp.ToUnixTimeSeconds() - DateTimeOffset.Now.ToUnixTimeSeconds());
             long money = 0;
             for (int j = 0; j < location.Length; j++)
             {
@@ -1114,7 +1114,7 @@ public class GameInfo : MonoBehaviour
             money = money * BonusMoneyFactor / 10;
             money = money > CostLevel ? CostLevel : money;
 
-            JalsaZo.Device.xNotifications.Add(String.Format(bodies[i], JalsaZo.Numbers.xShrink.Shrink(money)), (int)time, JalsaZo.Time.xTime.AFK.AFKSessionParam.Minuts);
+            JalsaZo.Device.xNotifications.Add(String.Format(bodies[i], JalsaZo.Numbers.xShrink.Shrink(money)), (int)(time / 60), JalsaZo.Time.xTime.AFK.AFKSessionParam.Minuts);
         }
     }
 

@@ -74,6 +74,8 @@ namespace UI
 
             oldScale = StateRenderer.transform.localScale;
 
+            // Start may already have run from the State setter: the listener is added once.
+            GetComponent<UnityEngine.UI.Button>().onClick.RemoveListener(ClickHandler);
             GetComponent<UnityEngine.UI.Button>().onClick.AddListener(ClickHandler);
         }
 

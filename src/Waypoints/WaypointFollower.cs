@@ -88,6 +88,14 @@ namespace Waypoints
         // Проталкивающий по направлению
         public void Pulse(string direction, bool isTriggered, WaypointFollower target)
         {
+            PulseDirection[direction] = isTriggered;
+
+            // The front sensor touching a runner ahead hands this runner's boost on to it.
+            if (isTriggered && target != null)
+            {
+                target.SpeedForce += SpeedForce;
+                SpeedForce = 0;
+            }
         }
 
         // Получить ускорение

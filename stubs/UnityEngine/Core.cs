@@ -70,7 +70,7 @@ namespace UnityEngine
             copy.transform.SetParent(parent, false);
             if (worldPositionStays) copy.transform.position = world;
             place?.Invoke(copy);
-            if (copy.activeInHierarchy) copy.Activate();
+            if (copy.activeInHierarchy && !EngineHost.loading) copy.Activate();
             return (T)map[original];
         }
 
@@ -176,7 +176,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             c.owner = this;
             components.Add(c);
-            if (activeInHierarchy && c is Behaviour b) b.Activate();
+            if (activeInHierarchy && !EngineHost.loading && c is Behaviour b) b.Activate();
             return c;
         }
 
@@ -217,6 +217,7 @@ namespace UnityEngine
             if (activeSelf == value) return;
             bool was = activeInHierarchy;
             activeSelf = value;
+            if (EngineHost.loading) return;
             if (!was && activeInHierarchy) Activate();
             else if (was && !activeInHierarchy) Deactivate(true);
         }

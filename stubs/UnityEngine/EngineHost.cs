@@ -20,6 +20,31 @@ namespace UnityEngine
         internal static Action<int> sceneBuilder;
         internal static int sceneCount, pendingScene = -1;
         internal static int frame, downFrame = -1, upFrame = -1;
+        internal static bool loading;
+
+        // Unity's Script Execution Order setting: a lower order wakes first when a scene loads.
+        public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
+
+        // Builds a scene as Unity loads one: every behaviour in it wakes once it is all there.
+        public static void BuildScene(Action build)
+        {
+            loading = true;
+            try
+            {
+                build();
+            }
+            finally
+            {
+                loading = false;
+            }
+            Behaviour[] asleep = GameObject.all.ToArray().Where(g => g.activeInHierarchy)
+                .SelectMany(g => g.GetComponents<Behaviour>()).Where(b => !b.awoken)
+                .OrderBy(b => ExecutionOrder.GetValueOrDefault(b.GetType())).ToArray();
+            foreach (Behaviour b in asleep)
+            {
+                if (b && !b.awoken && b.gameObject.activeInHierarchy) b.Activate();
+            }
+        }
 
         // Message methods are found by name whatever their access, in base classes too.
         internal static void Call(MonoBehaviour target, string name, object arg = null)
@@ -261,6 +286,7 @@ namespace UnityEngine
             invokes.Clear();
             pendingDestroys.Clear();
             touching.Clear();
+            pendingScene = -1;
         }
 
         // Destroys everything, prefabs too (for tests).
