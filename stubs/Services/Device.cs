@@ -72,5 +72,9 @@ public static class DeviceUtils
 {
     public static int Vibrations;
 
-    public static void Vabrate() => Vibrations++;
+    public static void Vabrate()
+    {
+        Vibrations++;
+        Console.WriteLine("DeviceUtils: vibrate");
+    }
 }

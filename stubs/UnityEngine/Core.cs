@@ -165,8 +165,6 @@ namespace UnityEngine
 
         public Transform transform => (Transform)components[0];
 
-        public GameObject gameObject => this;
-
         public bool activeInHierarchy => activeSelf && !asset && !destroyed && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -209,8 +207,6 @@ namespace UnityEngine
             }
             return default;
         }
-
-        public bool CompareTag(string value) => tag == value;
 
         public void SetActive(bool value)
         {
@@ -279,9 +275,6 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
 
-        public bool CompareTag(string value) => owner.tag == value;
-
-        public void SendMessage(string methodName, object value = null) => owner.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -324,12 +317,10 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
 
-        public void StopAllCoroutines() => EngineHost.coroutines.RemoveAll(c => c.owner == (object)this);
-
         public void Invoke(string methodName, float time) => EngineHost.invokes.Add((this, methodName, Time.time + time));
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
@@ -361,8 +352,6 @@ namespace UnityEngine
             newParent?.children.Add(this);
             if (worldPositionStays) position = world;
         }
-
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }
 
     public class RectTransform : Transform
