@@ -94,7 +94,7 @@ public static class Program
         foreach (GameObject go in EngineHost.Objects)
         {
             if (go.GetComponent<LevelUpPopup>() is LevelUpPopup popup)
-                lines.Add($"{go.name}: {popup.AmountLabel.text} (x2 {popup.AmountX2Label.text})");
+                lines.Add($"{go.name} \"{go.GetComponentsInChildren<TranslateThis>()[0].GetComponent<TMPro.TextMeshProUGUI>().text}\": {popup.AmountLabel.text} (x2 {popup.AmountX2Label.text})");
             if (go.GetComponent<DailyBonusPopup>() is DailyBonusPopup daily)
                 lines.Add($"{go.name}: {daily.DayLabel.text} {daily.BonusLabel.text}");
             if (go.GetComponent<BonusTimer>() is BonusTimer timer)
@@ -104,8 +104,10 @@ public static class Program
             if (go.name == "StadiumList")
                 lines.Add("StadiumList: " + string.Join(" ", game.location.Select((l, i) => i + (i == 0 || l.isOpen ? " open" : " closed"))));
         }
-        lines.Add($"athletes {EngineHost.Objects.Count(g => g.GetComponent<Sportman>() != null)} | fans {EngineHost.Objects.Count(g => g.GetComponent<Fan>() != null)}"
-            + $" | cross-promo {LittleBitMore.CrossPromoStatus}");
+        var lanes = EngineHost.Objects.Select(g => g.GetComponent<Waypoints.WaypointFollower>()).Where(w => w != null).Select(w => w.CurrentWaypointChunkIndex);
+        var popups = EngineHost.Objects.Select(g => g.GetComponent<MoneyAnimation>()).Where(m => m != null).Select(m => (m.MoneyLabel.text + " " + m.CountLabel.text).Trim());
+        lines.Add($"athletes {lanes.Count()} (lanes {string.Join(" ", lanes)}) | fans {EngineHost.Objects.Count(g => g.GetComponent<Fan>() != null)}"
+            + $" | money popups [{string.Join(", ", popups)}] | cross-promo {LittleBitMore.CrossPromoStatus}");
         return string.Join(Environment.NewLine, lines);
     }
 

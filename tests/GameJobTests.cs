@@ -161,7 +161,7 @@ public class GameJobTests : GameTest
         Assert.Contains("| LevelUpButton", Program.State());
 
         Program.Tap("LevelUpButton");
-        Assert.Contains("LevelUpPopup: 35 (x2 70)", Program.State());
+        Assert.Matches("LevelUpPopup .*: 35 \\(x2 70\\)", Program.State());
         long before = Game.Money;
         Program.Tap("LevelUpCollect");
         Assert.Equal(2, Game.Level);
