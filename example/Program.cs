@@ -87,7 +87,7 @@ public static class Program
             $"stadium {game.CurrentLocation} | money {game.MoneyHolder.MoneyLabel.text} | level {game.ProgressBar.LevelLabel.text} ({game.ProgressBar.Fill.localScale.x:P0})"
                 + (game.ProgressBar.IsLevelUp ? " | LevelUpButton" : "")
         };
-        string[] hints = GameObject.FindGameObjectsWithTag("Help").Where(h => Mathf.Abs(h.transform.position.x) < 100).Select(h => h.name).ToArray();
+        string[] hints = GameObject.FindGameObjectsWithTag("Help").Where(h => Math.Abs(h.transform.position.x) < 100).Select(h => h.name).ToArray();
         if (hints.Length > 0) lines.Add("hints: " + string.Join(" ", hints));
         foreach (string name in new[] { "PriceButton", "SpeedButton", "AthleteButton", "FansButton" })
         {
