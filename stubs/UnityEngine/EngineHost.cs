@@ -186,20 +186,24 @@ namespace UnityEngine
 
         static void Triggers()
         {
-            Collider2D[] colliders = GameObject.all.ToArray().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.enabled).ToArray();
+            // Sorted by x, so only neighbours within reach are paired.
+            var colliders = GameObject.all.ToArray().Where(g => g.activeInHierarchy)
+                .SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.enabled)
+                .Select(c => (collider: c, position: (Vector2)c.transform.position, body: c.Body))
+                .OrderBy(c => c.position.x).ToArray();
+            float reach = colliders.Length == 0 ? 0 : 2 * colliders.Max(c => c.collider.radius);
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Length; i++)
             {
-                for (int j = i + 1; j < colliders.Length; j++)
+                for (int j = i + 1; j < colliders.Length && colliders[j].position.x - colliders[i].position.x < reach; j++)
                 {
-                    Collider2D a = colliders[i], b = colliders[j];
-                    if (a.Body == b.Body || Vector2.Distance(a.transform.position, b.transform.position) >= a.radius + b.radius) continue;
-                    now.Add((a, b));
-                    if (!touching.Contains((a, b))) SendPair(a, b, "OnTriggerEnter2D");
+                    var (a, b) = (colliders[i], colliders[j]);
+                    if (a.body == b.body || Vector2.Distance(a.position, b.position) >= a.collider.radius + b.collider.radius) continue;
+                    now.Add((a.collider, b.collider));
+                    if (!touching.Contains((a.collider, b.collider)) && !touching.Contains((b.collider, a.collider))) SendPair(a.collider, b.collider, "OnTriggerEnter2D");
                 }
             }
-            foreach (var pair in touching.Where(p => !now.Contains(p) && p.Item1 && p.Item2)) SendPair(pair.Item1, pair.Item2, "OnTriggerExit2D");
+            foreach (var pair in touching.Where(p => !now.Contains(p) && !now.Contains((p.Item2, p.Item1)) && p.Item1 && p.Item2)) SendPair(pair.Item1, pair.Item2, "OnTriggerExit2D");
             touching = now;
         }
 
