@@ -8,9 +8,6 @@ namespace LunarConsolePlugin
 {
 	public enum ExceptionWarningDisplayMode
 	{
-		None,
-		Errors,
-		Exceptions,
 		All
 	}
 }

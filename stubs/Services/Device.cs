@@ -13,7 +13,6 @@ namespace JalsaZo.Time
         {
             public enum AFKSessionParam
             {
-                Seconds,
                 Minuts
             }
         }
@@ -44,7 +43,7 @@ namespace JalsaZo.Device
 
         public static void Add(string text, int delay, Time.xTime.AFK.AFKSessionParam unit)
         {
-            DateTimeOffset due = DateTimeOffset.Now.AddSeconds(unit == Time.xTime.AFK.AFKSessionParam.Minuts ? delay * 60L : delay);
+            DateTimeOffset due = DateTimeOffset.Now.AddMinutes(delay);
             Pending.Add((text, due));
             Write();
             Console.WriteLine("xNotifications: " + due.ToString("yyyy-MM-dd HH:mm") + " " + text);

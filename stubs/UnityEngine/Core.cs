@@ -160,7 +160,6 @@ namespace UnityEngine
             transform.owner = this;
             components.Add(transform);
             all.Add(this);
-            foreach (Type type in types.Where(t => !typeof(Transform).IsAssignableFrom(t))) AddComponent(type);
         }
 
         public Transform transform => (Transform)components[0];
