@@ -94,7 +94,7 @@ public class BonusTimer : MonoBehaviour
         if (ShowingTimeCurrent > 0)
         {
             ShowingTimeCurrent -= Time.deltaTime;
-            UpdateLevelTimer(ShowingTimeCurrent);
+            UpdateLevelTimer(Mathf.Max(ShowingTimeCurrent, 0));
         }
         else if (IsShow)
         {

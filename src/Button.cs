@@ -108,9 +108,8 @@ public class Button : MonoBehaviour
                 {
                     ParticleSystem particle = Instantiate(Particles, transform);
                     particle.Play();
-                    // Destroying the component after its start lifetime removes the burst effect;
-                    // the instantiated object itself is left in place.
-                    Destroy(particle, particle.startLifetime);
+                    // The burst object is destroyed after its start lifetime.
+                    Destroy(particle.gameObject, particle.startLifetime);
                 }
             }
         }

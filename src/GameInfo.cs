@@ -62,7 +62,7 @@ public class GameInfo : MonoBehaviour
             {
                 ParticleSystem effect = Instantiate(Resources.Load<ParticleSystem>("UI/StarBurst2D"));
                 effect.transform.localScale = new Vector3(3f, 3f, 1f);
-                Destroy(effect, effect.main.duration);
+                Destroy(effect.gameObject, effect.main.duration);
             }
             // This is overwritten on every level assignment, so the new-stadium marker only
             // reflects stadiums opened by this particular change.
@@ -307,12 +307,13 @@ public class GameInfo : MonoBehaviour
 
         for (int i = 0; i < location.Length; i++)
         {
-            BackRewardAmount += (AFKtime) * EarnPerSeconds(i);
+            if (location[i].AvailableLevel <= Level)
+                BackRewardAmount += (AFKtime) * EarnPerSeconds(i);
         }
 
-        // The offline reward is a tenth of what all stadiums would have earned at full rate,
-        // scaled by the money booster. For example, 600 s at 20 per second gives 12000, then 1200
-        // with no booster.
+        // The offline reward is a tenth of what the unlocked stadiums would have earned at full
+        // rate, scaled by the money booster. For example, 600 s at 20 per second gives 12000, then
+        // 1200 with no booster.
         BackRewardAmount = BackRewardAmount * BonusMoneyFactor / 10;
 
         // The reward is capped at the experience needed for the current level, so a long absence
@@ -375,7 +376,7 @@ public class GameInfo : MonoBehaviour
 
         ParticleSystem effect = Instantiate(Resources.Load<ParticleSystem>("UI/StarBurst2D"));
         effect.transform.localScale = new Vector3(3.5f, 3.5f, 1f);
-        Destroy(effect, effect.main.duration);
+        Destroy(effect.gameObject, effect.main.duration);
     }
 
     private void ShowBonus(BonusTicket.States State)
@@ -632,14 +633,14 @@ public class GameInfo : MonoBehaviour
 
         for (int i = 0; i < location.Length; i++)
         {
-            // Missing per-location slots are appended so CurrentLocation can be indexed below.
+            // Missing per-location slots are appended empty so CurrentLocation can be indexed below.
             if (i >= GameData.athletes.Count || GameData.athletes[i] == null)
             {
-                GameData.athletes.Add(new AthleteData[fans.Length]);
+                GameData.athletes.Add(new AthleteData[0]);
             }
             if (i >= GameData.fans.Count || GameData.athletes[i] == null)
             {
-                GameData.fans.Add(new FanData[fans.Length]);
+                GameData.fans.Add(new FanData[0]);
             }
         }
 
@@ -846,18 +847,18 @@ public class GameInfo : MonoBehaviour
     private void YouCanLevelUp()
     {
         LevelUpPopup.IsOpen = false;
+        Money += LevelUpMoney;
         Level++;
         CurrentExp = 0;
-        Money += LevelUpMoney;
         ProgressBar.IsLevelUp = false;
     }
 
     private void YouCanLevelUpX2()
     {
         LevelUpPopup.IsOpen = false;
+        Money += LevelUpMoney * 2;
         Level++;
         CurrentExp = 0;
-        Money += LevelUpMoney * 2;
         ProgressBar.IsLevelUp = false;
     }
 
@@ -1108,7 +1109,8 @@ public class GameInfo : MonoBehaviour
             long money = 0;
             for (int j = 0; j < location.Length; j++)
             {
-                money += time * EarnPerSeconds(j);
+                if (location[j].AvailableLevel <= Level)
+                    money += time * EarnPerSeconds(j);
             }
 
             money = money * BonusMoneyFactor / 10;

@@ -27,6 +27,15 @@ public class CrossPromoTests : GameTest
         Assert.Equal(1, server.Clicks[campaign]);
         Assert.StartsWith("market://details?id=", Application.LastOpenedURL);
         Assert.Equal(LittleBitMore.CurrentAd.TargetAppURL, Application.LastOpenedURL);
+
+        // The campaign and the store address are read wherever they stand in the query.
+        var ad = new CrossPromoClasses.AdPreset
+        {
+            ImpressionURL = "http://promo-server.example:5000/cpm/?campaignId=7&app=a",
+            ClickURL = "http://promo-server.example:5000/cpc/?to=market%3A%2F%2Fdetails%3Fid%3Db&campaignId=7"
+        };
+        Assert.Equal("7", ad.CampaignID);
+        Assert.Equal("market://details?id=b", ad.TargetAppURL);
     }
 
     [Fact]

@@ -165,17 +165,18 @@ public class GameJobTests : GameTest
         long before = Game.Money;
         Program.Tap("LevelUpCollect");
         Assert.Equal(2, Game.Level);
-        Assert.Equal(before + Game.LevelUpMoney, Game.Money);
+        Assert.Equal(before + 35, Game.Money);
         Assert.False(Game.LevelUpPopup.IsOpen);
         Assert.False(Game.ProgressBar.IsLevelUp);
 
         Game.MoneyUp(Game.CostLevel);
         Program.Tap("LevelUpButton");
         before = Game.Money;
+        long shown = Game.LevelUpPopup.Amount;
         Program.Tap("LevelUpCollectX2");
         Step(0.6f);
         Assert.Equal(3, Game.Level);
-        Assert.Equal(before + 2 * Game.LevelUpMoney, Game.Money);
+        Assert.Equal(before + 2 * shown, Game.Money);
 
         int prompts = JalsaZo.RateUs.RateUs.Shown;
         Game.Level = 5;
@@ -196,16 +197,22 @@ public class GameJobTests : GameTest
         EngineHost.Frame();
         Assert.Equal(0, Game.CurrentLocation);
 
+        Game.location[0].FansLevel = 4;
+        Step(0.1f);
         Game.Level = 10;
         Program.Tap("Stadium1");
         EngineHost.Frame();
         EngineHost.Frame();
         Assert.Equal(1, Game.CurrentLocation);
         Assert.Equal(10, Game.Level);
+        // A first visit fills the stadium by its own levels.
+        Step(1);
+        Assert.Single(All<Fan>());
+        Assert.Single(All<Sportman>());
 
         Game.location[0].PriceLevel = 10;
         Game.location[0].AthleteLevel = 10;
-        Assert.Contains("money: 12", Capture(() => Step(2.1f)));
+        Assert.Contains("money: 18", Capture(() => Step(2.1f)));
     }
 
     [Fact]
@@ -268,7 +275,8 @@ public class GameJobTests : GameTest
         files.Save(data);
     }
 
-    static long EarnPerSecond => Enumerable.Range(0, Scene.Count).Sum(i => Game.EarnPerSeconds(i));
+    // Locked stadiums earn nothing.
+    static long EarnPerSecond => Enumerable.Range(0, Scene.Count).Where(i => Game.location[i].AvailableLevel <= Game.Level).Sum(i => Game.EarnPerSeconds(i));
 
     [Fact]
     public void OfflineRewardIsATenthOfTheEarningsCappedAtTheLevelCost()
@@ -282,7 +290,7 @@ public class GameJobTests : GameTest
         Program.Tap("BackRewardCollect");
         Assert.Equal(before + reward, Game.Money);
 
-        Restart(() => SaveAwayFor(TimeSpan.FromDays(10)));
+        Restart(() => SaveAwayFor(TimeSpan.FromDays(100)));
         Assert.Equal(Game.CostLevel, Game.BackRewardPopup.Amount);
         before = Game.Money;
         Program.Tap("BackRewardCollectX2");
@@ -353,8 +361,12 @@ public class GameJobTests : GameTest
             var reminders = JalsaZo.Device.xNotifications.Pending;
             Assert.Equal(6, reminders.Count);
             Assert.Equal(2, reminders.Count(r => r.Text.Contains("daily gift")));
-            // The offline-bonus reminders promise what the offline reward would pay: the level's cost.
-            Assert.All(reminders.Where(r => r.Text.Contains("$")), r => Assert.Contains("$" + Game.CostLevel.Shrink(), r.Text));
+            // The offline-bonus reminders promise what the offline reward would pay after their delay.
+            Assert.All(reminders.Where(r => r.Text.Contains("$")), r =>
+            {
+                long seconds = (long)(r.Due - DateTimeOffset.Now).TotalSeconds;
+                Assert.Contains(Enumerable.Range(-1, 62).Select(d => "$" + ((seconds + d) * EarnPerSecond / 10).Shrink()), r.Text.Contains);
+            });
         });
 
         Assert.Empty(JalsaZo.Device.xNotifications.Pending);

@@ -34,11 +34,12 @@ namespace SimpleUtils
 
         public void Save(GameData data)
         {
-            file = File.Open(FilePath, FileMode.OpenOrCreate);
+            using (file = File.Open(FilePath, FileMode.OpenOrCreate))
+            {
+                bf.Serialize(file, data);
 
-            bf.Serialize(file, data);
-
-            file.Close();
+                file.Close();
+            }
         }
 
 
@@ -47,13 +48,14 @@ namespace SimpleUtils
         {
             if (File.Exists(FilePath))
             {
-                file = File.Open(FilePath, FileMode.Open);
+                using (file = File.Open(FilePath, FileMode.Open))
+                {
+                    var data = (GameData)bf.Deserialize(file);
 
-                var data = (GameData)bf.Deserialize(file);
+                    file.Close();
 
-                file.Close();
-
-                return data;
+                    return data;
+                }
             }
 
             else return null;

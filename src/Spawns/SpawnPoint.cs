@@ -57,7 +57,7 @@ namespace Spawns
                 Spawn();
             }
 
-            else CurrentTime += Time.fixedDeltaTime;
+            else CurrentTime += Time.deltaTime;
         }
 
 

@@ -109,11 +109,11 @@ namespace Waypoints
                 if (GameInfo.current == null) return;
 
                 // A bonus factor above 1 keeps the trail on whatever the boost.
-                if((_SpeedForce > 0.1 && particleSystem.enabled == false) || GameInfo.current.BonusSpeedFactor > 1)
+                if((_SpeedForce > 0.5 && particleSystem.enabled == false) || GameInfo.current.BonusSpeedFactor > 1)
                 {
                     particleSystem.enabled = true;
                 }
-                else if(_SpeedForce < 0.5 && particleSystem.enabled == true)
+                else if(_SpeedForce < 0.1 && particleSystem.enabled == true)
                 {                    
                     particleSystem.enabled = false;
                 }

@@ -159,6 +159,7 @@ namespace UnityEngine
         public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static float Clamp01(float value) => value < 0 ? 0 : value > 1 ? 1 : value;
+        public static float Max(float a, float b) => Math.Max(a, b);
     }
 
     public static class Random

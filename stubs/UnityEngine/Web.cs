@@ -63,7 +63,7 @@ namespace UnityEngine.Networking
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         public WWW(string url)
         {
@@ -76,5 +76,9 @@ namespace UnityEngine
         public string error { get; }
         public byte[] bytes { get; }
         public override bool keepWaiting => false;
+
+        public void Dispose()
+        {
+        }
     }
 }

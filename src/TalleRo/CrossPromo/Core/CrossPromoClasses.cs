@@ -1,3 +1,4 @@
+using System;
 using System.Web;
 using Newtonsoft.Json;
 
@@ -18,14 +19,14 @@ namespace TalleRo.CrossPromo.Core
             /// </summary>
             public string CampaignID
             {
-                get { return HttpUtility.ParseQueryString(ImpressionURL).Get("campaignId"); }
+                get { return HttpUtility.ParseQueryString(new Uri(ImpressionURL).Query).Get("campaignId"); }
             }
             /// <summary>
             /// Same as CampaignID, but read from the click URL's "to" parameter.
             /// </summary>
             public string TargetAppURL
             {
-                get { return HttpUtility.ParseQueryString(ClickURL).Get("to"); }
+                get { return HttpUtility.ParseQueryString(new Uri(ClickURL).Query).Get("to"); }
             }
         }
         public class AdDataPreset

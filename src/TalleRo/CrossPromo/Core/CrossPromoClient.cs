@@ -9,7 +9,7 @@ namespace TalleRo.CrossPromo.Core
     {
         public static IEnumerator DownloadVideo(string URL, string FileName)
         {
-            WWW Browser = new WWW(URL);
+            using WWW Browser = new WWW(URL);
             yield return Browser;
             if (!string.IsNullOrEmpty(Browser.error))
             {
