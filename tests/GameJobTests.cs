@@ -206,7 +206,7 @@ public class GameJobTests : GameTest
         Assert.Equal(1, Game.CurrentLocation);
         Assert.Equal(10, Game.Level);
         // A first visit fills the stadium by its own levels.
-        Step(1);
+        Step(2);
         Assert.Single(All<Fan>());
         Assert.Single(All<Sportman>());
 
