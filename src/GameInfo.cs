@@ -1104,7 +1104,8 @@ public class GameInfo : MonoBehaviour
 
             temp = temp.AddDays(i);
 
-            // Here time is in seconds, as passed to ShowStartupBonus; the reminder's delay is in minutes.
+            // Here time is in seconds, as passed to ShowStartupBonus; the reminder's delay is in
+            // minutes.
             long time = (temp.ToUnixTimeSeconds() - DateTimeOffset.Now.ToUnixTimeSeconds());
             long money = 0;
             for (int j = 0; j < location.Length; j++)
