@@ -42,7 +42,7 @@ public class DailyBonusPopup : MonoBehaviour
         };
         // Valid days are 1 to 15, matching the fifteen reward entries; outside that range the
         // popup stays hidden.
-        if (DailyBonusSaver.GetData1() < 1 || DailyBonusSaver.GetData1() > 15)
+        if (DailyBonusSaver.GetDay() < 1 || DailyBonusSaver.GetDay() > 15)
         {
             Debug.Log("Show::return");
             return;
@@ -50,12 +50,12 @@ public class DailyBonusPopup : MonoBehaviour
         
         // Clearing listeners first prevents repeated shows from stacking several collect handlers.
         Collect.onClick.RemoveAllListeners();
-        DayLabel.text = "Day " + DailyBonusSaver.GetData1();
+        DayLabel.text = "Day " + DailyBonusSaver.GetDay();
         // "Daily money" entries display the current level-up amount instead of the fixed text.
-        BonusLabel.text = rewards[DailyBonusSaver.GetData1() - 1]=="Daily money"?GameInfo.current.
-            LevelUpMoney.Shrink():(rewards[DailyBonusSaver.GetData1() - 1]);
+        BonusLabel.text = rewards[DailyBonusSaver.GetDay() - 1]=="Daily money"?GameInfo.current.
+            LevelUpMoney.Shrink():(rewards[DailyBonusSaver.GetDay() - 1]);
         // DayIcons needs at least fifteen sprites, indexed by day minus one.
-        Icon.overrideSprite = DayIcons[DailyBonusSaver.GetData1() - 1];
+        Icon.overrideSprite = DayIcons[DailyBonusSaver.GetDay() - 1];
         Icon.SetNativeSize();
         Collect.onClick.AddListener(CollectHandler);
         gameObject.SetActive(true);
@@ -68,10 +68,10 @@ public class DailyBonusPopup : MonoBehaviour
         Collect.onClick.RemoveAllListeners();
         DeviceUtils.Vabrate();
 
-        GameInfo.current.DailyBonus(DailyBonusSaver.GetData1());
+        GameInfo.current.DailyBonus(DailyBonusSaver.GetDay());
 
         // Advancing the day and storing the pick time come after the reward is granted.
-        DailyBonusSaver.SetData(DailyBonusSaver.GetData1() + 1);
+        DailyBonusSaver.SetDay(DailyBonusSaver.GetDay() + 1);
         DailyBonusSaver.LastRewardPickTime = System.DateTimeOffset.Now;
         gameObject.SetActive(false);
     }

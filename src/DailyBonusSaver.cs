@@ -7,12 +7,12 @@ using UnityEngine;
 /// </summary>
 public static class DailyBonusSaver
 {
-    public static int GetData1()
+    public static int GetDay()
     {
         return PlayerPrefs.GetInt("DailyBonus_Day", 1);
     }
 
-    public static void SetData(int day)
+    public static void SetDay(int day)
     {
         PlayerPrefs.SetInt("DailyBonus_Day", day);
         PlayerPrefs.Save();

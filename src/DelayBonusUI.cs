@@ -13,12 +13,12 @@ public class DelayBonusUI : MonoBehaviour
 
     void Start()
     {
-        ChangeDay(DailyBonusSaver.GetData1());
+        ChangeDay(DailyBonusSaver.GetDay());
     }
 
     void OnEnable()
     {
-        ChangeDay(DailyBonusSaver.GetData1());
+        ChangeDay(DailyBonusSaver.GetDay());
     }
 
     public void ChangeDay(int value)

@@ -280,13 +280,13 @@ public class GameInfo : MonoBehaviour
         // does not count as a new day.
         bool isNewDay = lastDailyBonusDay.Value != DateTimeOffset.Now.Day;
 
-        if (DailyBonusSaver.GetData1() == 0 && isNewDay)//open start bonus station
+        if (DailyBonusSaver.GetDay() == 0 && isNewDay)//open start bonus station
         {
             PlayerPrefs.SetInt("bonus_stadium_0", 1);
             PlayerPrefs.Save();
         }
 
-        if (isNewDay && (DailyBonusSaver.GetData1() > 0 && DailyBonusSaver.GetData1() < 16))
+        if (isNewDay && (DailyBonusSaver.GetDay() > 0 && DailyBonusSaver.GetDay() < 16))
         {
             DailyBonusPopup.current.Show();
         }
@@ -1066,7 +1066,7 @@ public class GameInfo : MonoBehaviour
 
         JalsaZo.Numbers.xRandom.Randomize(bodies);
 
-        if (DailyBonusSaver.GetData1() < 16)
+        if (DailyBonusSaver.GetDay() < 16)
         {
             for (int i = 0; i < titles.Length; i++)
             {
@@ -1087,7 +1087,7 @@ public class GameInfo : MonoBehaviour
                 temp = temp.AddDays(i);
                 // The delay is given in minutes.
                 long delayTime = (temp.ToUnixTimeSeconds() - DateTimeOffset.Now.ToUnixTimeSeconds()) / 60;
-                JalsaZo.Device.xNotifications.Add(titles[(DailyBonusSaver.GetData1() == 7) ? 1 : 0], (int)delayTime, JalsaZo.Time.xTime.AFK.AFKSessionParam.Minuts);
+                JalsaZo.Device.xNotifications.Add(titles[(DailyBonusSaver.GetDay() == 7) ? 1 : 0], (int)delayTime, JalsaZo.Time.xTime.AFK.AFKSessionParam.Minuts);
             }
         }
 

@@ -256,13 +256,13 @@ public class GameJobTests : GameTest
         long before = Game.Money;
         Program.Tap("DailyBonusCollect");
         Assert.Equal(before + Game.LevelUpMoney, Game.Money);
-        Assert.Equal(2, DailyBonusSaver.GetData1());
+        Assert.Equal(2, DailyBonusSaver.GetDay());
         Assert.DoesNotContain("DailyBonusPopup", Program.State());
 
         Restart(() =>
         {
             PlayerPrefs.SetInt("LastDailyBonusDay", otherDay);
-            DailyBonusSaver.SetData(16);
+            DailyBonusSaver.SetDay(16);
         });
         Assert.DoesNotContain("DailyBonusPopup", Program.State());
     }
