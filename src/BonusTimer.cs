@@ -17,7 +17,7 @@ public class BonusTimer : MonoBehaviour
     public float ShowingTimeTotal;
     BonusTicket.States _state;
 
-    public Action<BonusTicket.States, bool> CallbacStatusEffect;
+    public Action<BonusTicket.States, bool> CallbackStatusEffect;
     public BonusTicket.States State
     {
         get => _state;
@@ -56,8 +56,8 @@ public class BonusTimer : MonoBehaviour
                 // Showing restarts the countdown at the full duration and reports the effect as
                 // started.
                 ShowingTimeCurrent = ShowingTimeTotal;
-                if (CallbacStatusEffect != null)
-                    CallbacStatusEffect(State, true);
+                if (CallbackStatusEffect != null)
+                    CallbackStatusEffect(State, true);
             }
             else
             {
@@ -101,8 +101,8 @@ public class BonusTimer : MonoBehaviour
             ShowingTimeCurrent = 0;
             IsShow = false;
             UpdateLevelTimer(ShowingTimeCurrent);
-            if (CallbacStatusEffect != null)
-                CallbacStatusEffect(State, false);
+            if (CallbackStatusEffect != null)
+                CallbackStatusEffect(State, false);
             
             
         }

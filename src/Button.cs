@@ -150,10 +150,10 @@ public class Button : MonoBehaviour
                     // counts remain.
                     if (name == "AthleteButton" && isFirst > 0)
                     {
-                        GameObject tilte = GameObject.Find("HelpButtonAthlete");
-                        if (tilte != null)
+                        GameObject help = GameObject.Find("HelpButtonAthlete");
+                        if (help != null)
                         {
-                            Help = tilte.transform;
+                            Help = help.transform;
                             Help.position = new Vector3(transform.position.x + 0.35f, transform.position.y + 1f, 0);
                         }
                     }

@@ -53,7 +53,7 @@ public class Fan : MonoBehaviour
 
     void Start()
     {
-        ActiveteTutor();
+        ActivateTutor();
     }
 
     bool isOvation = false;
@@ -67,17 +67,17 @@ public class Fan : MonoBehaviour
         // Direction 1 plays the clip as the cheer; 0 returns to idle.
         Animator.SetFloat(Direction, 1f);
         Animator.Play(Fans[CurrentFan], 0, 0);
-        Invoke("ActiveteTutor", 2);
+        Invoke("ActivateTutor", 2);
     }
 
-    void ActiveteTutor()
+    void ActivateTutor()
     {
         if (isFirst > 0)
         {
-            GameObject tilte = GameObject.Find("HelpFans");
-            if (tilte != null)
+            GameObject help = GameObject.Find("HelpFans");
+            if (help != null)
             {
-                Help = tilte.transform;
+                Help = help.transform;
             }
         }
     }

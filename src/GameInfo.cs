@@ -122,7 +122,7 @@ public class GameInfo : MonoBehaviour
                 pos.y = pos.y + Shift;
 
                 Bonuses[i].transform.position = pos;
-                Bonuses[i].CallbacStatusEffect = StatusEffectHandler;
+                Bonuses[i].CallbackStatusEffect = StatusEffectHandler;
                 Bonuses[i].IsShow = false;
             }
         }
@@ -136,7 +136,7 @@ public class GameInfo : MonoBehaviour
 
         ProgressBar.CallbackLvlUpClick = OpenLevelPopup;
 
-        PriceButton.OnClick = SpeedButton.OnClick = AthleteButton.OnClick = FansButton.OnClick = LactionInfoLevelUpHandler;
+        PriceButton.OnClick = SpeedButton.OnClick = AthleteButton.OnClick = FansButton.OnClick = LocationInfoLevelUpHandler;
 
         // There is one location entry per scene in the build. Stadium i unlocks at level 10*i, so
         // stadium 0 is open from the start.
@@ -618,7 +618,7 @@ public class GameInfo : MonoBehaviour
     {
         if (GameData == null) GameData = new GameData();
 
-        Sportman[] sportamn = GetComponentsInChildren<Sportman>();
+        Sportman[] sportmans = GetComponentsInChildren<Sportman>();
         Fan[] fans = GetComponentsInChildren<Fan>();
 
         if (GameData.athletes == null)
@@ -646,20 +646,20 @@ public class GameInfo : MonoBehaviour
 
         // Only the current stadium's athletes and fans are captured; other stadiums keep whatever
         // was stored earlier.
-        GameData.athletes[CurrentLocation] = new AthleteData[sportamn.Length];
-        for (int s = 0; s < sportamn.Length; s++)
+        GameData.athletes[CurrentLocation] = new AthleteData[sportmans.Length];
+        for (int s = 0; s < sportmans.Length; s++)
         {
             GameData.athletes[CurrentLocation][s] = new AthleteData();
-            GameData.athletes[CurrentLocation][s].x = sportamn[s].transform.position.x;
-            GameData.athletes[CurrentLocation][s].y = sportamn[s].transform.position.y;
-            GameData.athletes[CurrentLocation][s].Skin = sportamn[s].CurrentSkin;
-            GameData.athletes[CurrentLocation][s].ChunkIndex = sportamn[s].GetComponent<WaypointFollower>().CurrentWaypointChunkIndex;
-            GameData.athletes[CurrentLocation][s].FollowIndex = sportamn[s].GetComponent<WaypointFollower>().CurrentFollowIndex;
+            GameData.athletes[CurrentLocation][s].x = sportmans[s].transform.position.x;
+            GameData.athletes[CurrentLocation][s].y = sportmans[s].transform.position.y;
+            GameData.athletes[CurrentLocation][s].Skin = sportmans[s].CurrentSkin;
+            GameData.athletes[CurrentLocation][s].ChunkIndex = sportmans[s].GetComponent<WaypointFollower>().CurrentWaypointChunkIndex;
+            GameData.athletes[CurrentLocation][s].FollowIndex = sportmans[s].GetComponent<WaypointFollower>().CurrentFollowIndex;
 
-            GameData.athletes[CurrentLocation][s].rw = sportamn[s].GetComponent<WaypointFollower>().transform.rotation.w;
-            GameData.athletes[CurrentLocation][s].rx = sportamn[s].GetComponent<WaypointFollower>().transform.rotation.x;
-            GameData.athletes[CurrentLocation][s].ry = sportamn[s].GetComponent<WaypointFollower>().transform.rotation.y;
-            GameData.athletes[CurrentLocation][s].rz = sportamn[s].GetComponent<WaypointFollower>().transform.rotation.z;
+            GameData.athletes[CurrentLocation][s].rw = sportmans[s].GetComponent<WaypointFollower>().transform.rotation.w;
+            GameData.athletes[CurrentLocation][s].rx = sportmans[s].GetComponent<WaypointFollower>().transform.rotation.x;
+            GameData.athletes[CurrentLocation][s].ry = sportmans[s].GetComponent<WaypointFollower>().transform.rotation.y;
+            GameData.athletes[CurrentLocation][s].rz = sportmans[s].GetComponent<WaypointFollower>().transform.rotation.z;
         }
 
         GameData.fans[CurrentLocation] = new FanData[fans.Length];
@@ -695,7 +695,7 @@ public class GameInfo : MonoBehaviour
 
     #region LocationInfo
 
-    void LactionInfoLevelUpHandler(string name)
+    void LocationInfoLevelUpHandler(string name)
     {
         Debug.Log(name);
         switch (name)

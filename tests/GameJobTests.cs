@@ -51,7 +51,7 @@ public class GameJobTests : GameTest
         Assert.Equal(1, runner.CurrentWaypointChunkIndex);
 
         // The point after the one it runs to is taken: it moves out to the next lane.
-        GameObject.Find("Lane1").GetComponent<WaypointChunk>().GetWaipoint(2).isBusy = true;
+        GameObject.Find("Lane1").GetComponent<WaypointChunk>().GetWaypoint(2).isBusy = true;
         Assert.True(StepUntil(() => runner.CurrentFollowIndex >= 2, 5));
 
         Assert.Equal(2, runner.CurrentWaypointChunkIndex);
@@ -223,7 +223,7 @@ public class GameJobTests : GameTest
         Assert.True(StepUntil(() => All<BonusTicket>().Length == 1, 21));
         EngineHost.Frame();
         BonusTicket.States state = All<BonusTicket>()[0].State;
-        Waypoint doubleFinish = GameObject.Find("Lane0").GetComponent<WaypointChunk>().GetWaipoint(7);
+        Waypoint doubleFinish = GameObject.Find("Lane0").GetComponent<WaypointChunk>().GetWaypoint(7);
         Func<bool> boosted = () => state == BonusTicket.States.Money ? Game.BonusMoneyFactor == 3
             : state == BonusTicket.States.Speed ? Game.BonusSpeedFactor == 3 : doubleFinish.isFinish;
 

@@ -60,7 +60,7 @@ namespace Waypoints
         }
 
         // Получение точки по индексу
-        public Waypoint GetWaipoint(int index)
+        public Waypoint GetWaypoint(int index)
         {            
             // Wraps so the lane loops: index 12 with 10 points gives point 2. Empty Data throws.
             return Data[index % Data.Length];

@@ -127,13 +127,13 @@ namespace Waypoints
 
             if (CurrentWaypointChunkIndex >= 0 && CurrentFollowIndex >= 0)
             {
-                CurrentWaypointPosition = Chunks[CurrentWaypointChunkIndex].GetWaipoint(CurrentFollowIndex).transform.position;
+                CurrentWaypointPosition = Chunks[CurrentWaypointChunkIndex].GetWaypoint(CurrentFollowIndex).transform.position;
 
                 if (Vector3.Distance(transform.position, CurrentWaypointPosition) < 0.5f)
                 {
-                    Chunks[CurrentWaypointChunkIndex].GetWaipoint(CurrentFollowIndex).isBusy = false;
+                    Chunks[CurrentWaypointChunkIndex].GetWaypoint(CurrentFollowIndex).isBusy = false;
 
-                    if (Chunks[CurrentWaypointChunkIndex].GetWaipoint(CurrentFollowIndex).NeedRotate == false)
+                    if (Chunks[CurrentWaypointChunkIndex].GetWaypoint(CurrentFollowIndex).NeedRotate == false)
                     {
                         ChangeDirection();
                     }
@@ -146,20 +146,20 @@ namespace Waypoints
                     }
 
                     // Проверка точки на Финиш
-                    if (Chunks[CurrentWaypointChunkIndex].GetWaipoint(CurrentFollowIndex - 1).isFinish)
+                    if (Chunks[CurrentWaypointChunkIndex].GetWaypoint(CurrentFollowIndex - 1).isFinish)
                         Finish();
 
                     // Each branch leaves the follow index one past the point at the runner's
                     // position, which is why the finish test reads index minus one.
-                    Chunks[CurrentWaypointChunkIndex].GetWaipoint(CurrentFollowIndex).isBusy = true;
-                    CurrentWaypointPosition = Chunks[CurrentWaypointChunkIndex].GetWaipoint(CurrentFollowIndex).transform.position;
+                    Chunks[CurrentWaypointChunkIndex].GetWaypoint(CurrentFollowIndex).isBusy = true;
+                    CurrentWaypointPosition = Chunks[CurrentWaypointChunkIndex].GetWaypoint(CurrentFollowIndex).transform.position;
                 }
 
                 // MoveTowards never overshoots. Example step: (0 boost + 2.0 speed) * 0.02 s =
                 // 0.04 units.
                 transform.position = Vector3.MoveTowards(transform.position, CurrentWaypointPosition, (SpeedForce + Speed) * Time.fixedDeltaTime);
 
-                if (Chunks[CurrentWaypointChunkIndex].GetWaipoint(CurrentFollowIndex).NeedRotate == true)
+                if (Chunks[CurrentWaypointChunkIndex].GetWaypoint(CurrentFollowIndex).NeedRotate == true)
                 {
                     Vector3 direction = CurrentWaypointPosition - transform.position;
 
@@ -231,14 +231,14 @@ namespace Waypoints
         {
             // Tries straight ahead, then the next lane up, then down; if all are busy it goes on
             // into the busy point and loses 1 of boost.
-            if(Chunks[CurrentWaypointChunkIndex].GetWaipoint(CurrentFollowIndex + 1).isBusy == false)
+            if(Chunks[CurrentWaypointChunkIndex].GetWaypoint(CurrentFollowIndex + 1).isBusy == false)
             {
                 CurrentFollowIndex++;
                 return;
             }
 
 
-            if (CurrentWaypointChunkIndex < ChunksLength - 1 && Chunks[CurrentWaypointChunkIndex + 1].GetWaipoint(CurrentFollowIndex + 1).isBusy == false)
+            if (CurrentWaypointChunkIndex < ChunksLength - 1 && Chunks[CurrentWaypointChunkIndex + 1].GetWaypoint(CurrentFollowIndex + 1).isBusy == false)
             {
                 // The setter re-finds the nearest point in the new lane, and the next line aims
                 // one past it.
@@ -247,7 +247,7 @@ namespace Waypoints
                 return;
             }
 
-            if (CurrentWaypointChunkIndex > 0 && Chunks[CurrentWaypointChunkIndex - 1].GetWaipoint(CurrentFollowIndex + 1).isBusy == false)
+            if (CurrentWaypointChunkIndex > 0 && Chunks[CurrentWaypointChunkIndex - 1].GetWaypoint(CurrentFollowIndex + 1).isBusy == false)
             {
                 CurrentWaypointChunkIndex--;
                 CurrentFollowIndex += 1;
