@@ -21,11 +21,10 @@ public class DelayBonusUI : MonoBehaviour
         ChangeDay(DailyBonusSaver.GetDay());
     }
 
-    public void ChangeDay(int value)
+    public void ChangeDay(int day)
     {
         // Each UI cell compares its own Day with the saved current day: equal is today, lower is
         // collected, higher is still ahead.
-        int day = value;
         if (Day == day) // current
         {
             Current.gameObject.SetActive(true);

@@ -116,10 +116,7 @@ public class GameInfo : MonoBehaviour
                 // The timers are spread 2 units apart horizontally so they do not overlap.
                 pos.x = pos.x + 2 * i;
 
-                float Shift = 0;
-                Shift = 0.8f;
-
-                pos.y = pos.y + Shift;
+                pos.y = pos.y + 0.8f;
 
                 Bonuses[i].transform.position = pos;
                 Bonuses[i].CallbackStatusEffect = StatusEffectHandler;
@@ -303,12 +300,11 @@ public class GameInfo : MonoBehaviour
     private void ShowStartupBonus(long time = 0)
     {
         BackRewardAmount = 0;
-        long AFKtime = time;
 
         for (int i = 0; i < location.Length; i++)
         {
             if (location[i].AvailableLevel <= Level)
-                BackRewardAmount += (AFKtime) * EarnPerSeconds(i);
+                BackRewardAmount += time * EarnPerSeconds(i);
         }
 
         // The offline reward is a tenth of what the unlocked stadiums would have earned at full

@@ -8,8 +8,7 @@ public class SimpleMath
     public static float GetRandomNumber(float minimum, float maximum)
     {
         // Unity's float Random.Range can return either bound, so maximum is inclusive.
-        float number = Random.Range(minimum, maximum);
-        return number;
+        return Random.Range(minimum, maximum);
     }
 
     // Возвращает сокращённое значение числа
