@@ -379,7 +379,7 @@ public class GameInfo : MonoBehaviour
     {
         // A rewarded ad is needed when ads are enabled, otherwise an interstitial; with neither
         // available, no ticket is offered.
-        if ((AdsController.Instance && !AdsController.Instance.NoAds.Value) ? !Appodeal.canShow(128) : !Appodeal.canShow(3))
+        if ((AdsController.Instance && !AdsController.Instance.NoAds.Value) ? !Appodeal.canShow(Appodeal.REWARDED_VIDEO) : !Appodeal.canShow(Appodeal.INTERSTITIAL))
             return;
 
         CurrentBonusTicket = Instantiate(Resources.Load<BonusTicket>("UI/BonusTicket"));
@@ -398,7 +398,7 @@ public class GameInfo : MonoBehaviour
 
     private void BonusTickerClickHandler()
     {
-        if ((AdsController.Instance && !AdsController.Instance.NoAds.Value) ? !Appodeal.canShow(128) : !Appodeal.canShow(3))
+        if ((AdsController.Instance && !AdsController.Instance.NoAds.Value) ? !Appodeal.canShow(Appodeal.REWARDED_VIDEO) : !Appodeal.canShow(Appodeal.INTERSTITIAL))
             return;
 
         GACustom.current.Booster(Enum.GetName(typeof(BonusTicket.States), CurrentBonusTicket.State));
