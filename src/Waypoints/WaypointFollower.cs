@@ -163,9 +163,8 @@ namespace Waypoints
                 {
                     Vector3 direction = CurrentWaypointPosition - transform.position;
 
-                    // 57.29578 turns radians into degrees; minus 90 makes the local up axis point
-                    // along the path.
-                    float angle = Mathf.Atan2(direction.y, direction.x) * 57.29578f - 90;
+                    // Minus 90 makes the local up axis point along the path.
+                    float angle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg - 90;
 
                     Quaternion target = Quaternion.AngleAxis(angle, Vector3.forward);
 
